@@ -4,6 +4,7 @@ using System;
 using System.IO;
 using System.Collections.Generic;
 using MiniJSON;
+using UnityEditor;
 
 public class LevelEditor : MonoBehaviour {
 	public int EditorWidth = 1024;
@@ -657,7 +658,7 @@ public class LevelEditor : MonoBehaviour {
 		int w = Mathf.RoundToInt( child.localScale.x );
 		int h = Mathf.RoundToInt( child.localScale.y );
 		
-		int tex = FindTextureWithFilename( child.renderer.material.mainTexture.name );
+		int tex = FindTexture( child.renderer.material.mainTexture.name );
 		sel_x = InitProperty( sel_x , actual_x.ToString() );
 		sel_y = InitProperty( sel_y , actual_y.ToString() );
 		sel_w = InitProperty( sel_w , w.ToString() );
@@ -1138,6 +1139,7 @@ public class LevelEditor : MonoBehaviour {
 	}
 
 	private void OnSaveFile( string filename ) {
+		PrefabUtility.CreatePrefab( "Assets/LevelData/" + filename + ".prefab" , levelRoot );
 		isDialogOpen = false;
 		isMouseDown = false;
 	}

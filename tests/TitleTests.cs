@@ -1,0 +1,29 @@
+using UnityEngine;
+using Xunit;
+
+public class TitleTests : Play
+{
+    [Fact]
+    public void SpacePlaysDeathScattersBulletsAndAsksForLevel1AfterThreeSeconds()
+    {
+        Start("Title");
+        Press(1, KeyCode.Space);
+        Assert.Equal(new[] { "Death" }, Host.Sounds);
+        Assert.NotEqual(Vector3.zero, Script<Bullet>("Bullet0").Velocity);
+        Press(1, KeyCode.Space);
+        Frames(147);
+        Assert.Empty(Host.Errors);
+        Frames(1);
+        Assert.Equal(new[] { "Death" }, Host.Sounds);
+        Assert.Contains("Level 'Level1' couldn't be loaded.", Host.Errors);
+    }
+
+    [Fact]
+    public void RightShowsCreditsAndHidesHowToPlay()
+    {
+        Start("Title");
+        Press(1, KeyCode.RightArrow);
+        Assert.NotNull(GameObject.Find("Credits"));
+        Assert.Null(GameObject.Find("HowToPlay"));
+    }
+}
