@@ -67,6 +67,7 @@ static class Program
     {
         int loaded, sounds, particles, errors;
         string gui, positions;
+        List<string> shown = new List<string>();
 
         public void Show()
         {
@@ -77,7 +78,10 @@ static class Program
             List<string> texts = new List<string>();
             foreach (Host.GuiItem item in Host.Gui)
                 if (item.kind != "texture" && item.text.Length > 0) texts.Add(item.text.Replace("\n", " "));
-            Changed("gui: ", string.Join(" | ", texts), ref gui);
+            string line = string.Join(" | ", texts);
+            if (line != gui && line.Length > 0) Console.WriteLine("gui: " + (line.Length > 200 ? Changes(shown, texts) : line));
+            gui = line;
+            shown = texts;
             List<string> where = new List<string>();
             foreach (string name in Scenes.Watched)
             {
@@ -91,6 +95,17 @@ static class Program
         {
             if (list.Count > seen) Console.WriteLine(what + ": " + string.Join(", ", list.GetRange(seen, list.Count - seen)));
             seen = list.Count;
+        }
+
+        /// <summary>A long GUI line shows only the texts that changed, "…" standing for those kept before and after.</summary>
+        static string Changes(List<string> last, List<string> now)
+        {
+            int head = 0, tail = 0;
+            while (head < last.Count && head < now.Count && last[head] == now[head]) head++;
+            while (tail < last.Count - head && tail < now.Count - head && last[last.Count - 1 - tail] == now[now.Count - 1 - tail]) tail++;
+            List<string> mid = now.GetRange(head, now.Count - head - tail);
+            if (mid.Count == 0) mid.Add("gone: " + string.Join(" | ", last.GetRange(head, last.Count - head - tail)));
+            return (head > 0 ? "… | " : "") + string.Join(" | ", mid) + (tail > 0 ? " | …" : "");
         }
 
         static void Changed(string what, string now, ref string last)

@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine's immediate-mode GUI: controls are recorded for the host, and a mouse
 // click released inside a control's rect presses a button, focuses a text field or flips a toggle;
-// typed characters reach the focused field through Event.current.character. Not Unity's code;
-// written from what the scripts call.
+// typed characters reach the focused field through Event.current.character, and backspace, a key
+// rather than a character, removes its last one. Not Unity's code; written from what the scripts call.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -42,13 +42,16 @@ namespace UnityEngine
         static Rect clip;
         static readonly Stack<KeyValuePair<Vector2, Rect>> stack = new Stack<KeyValuePair<Vector2, Rect>>();
         internal static string focus;
+        static bool backspace;
         internal static readonly Queue<char> typed = new Queue<char>();
 
         internal static void BeginFrame()
         {
             Host.Gui.Clear();
             if (Input.GetMouseButtonUp(0)) focus = null;
-            Event.current.character = typed.Count > 0 ? typed.Dequeue() : '\0';
+            char c = typed.Count > 0 ? typed.Dequeue() : '\0';
+            backspace = c == '\b';
+            Event.current.character = backspace ? '\0' : c;
         }
 
         internal static void BeginCall()
@@ -105,9 +108,9 @@ namespace UnityEngine
             string key = r.ToString();
             if (Clicked(r)) focus = key;
             char c = Event.current.character;
-            if (focus == key && c != '\0' && enabled)
+            if (focus == key && (c != '\0' || backspace) && enabled)
             {
-                if (c == '\b') text = text.Length > 0 ? text.Substring(0, text.Length - 1) : text;
+                if (backspace) text = text.Length > 0 ? text.Substring(0, text.Length - 1) : text;
                 else if (text.Length < maxLength) text += c;
                 changed = true;
             }
