@@ -4,7 +4,7 @@ using Xunit;
 public class TitleTests : Play
 {
     [Fact]
-    public void SpacePlaysDeathScattersBulletsAndAsksForLevel1AfterThreeSeconds()
+    public void SpacePlaysDeathScattersBulletsAndLoadsLevel1AfterThreeSeconds()
     {
         Start("Title");
         Press(1, KeyCode.Space);
@@ -12,10 +12,11 @@ public class TitleTests : Play
         Assert.NotEqual(Vector3.zero, Script<Bullet>("Bullet0").Velocity);
         Press(1, KeyCode.Space);
         Frames(147);
-        Assert.Empty(Host.Errors);
+        Assert.Equal(new[] { "Title" }, Host.Loaded);
         Frames(1);
         Assert.Equal(new[] { "Death" }, Host.Sounds);
-        Assert.Contains("Level 'Level1' couldn't be loaded.", Host.Errors);
+        Assert.Equal(new[] { "Title", "Level1" }, Host.Loaded);
+        Assert.Empty(Host.Errors);
     }
 
     [Fact]
