@@ -197,6 +197,7 @@ public class ShooterTests : Play
                     seen += "w";
                     continue;
                 }
+                Assert.True(t.localPosition.x < before[i].x);
                 Assert.Equal((m & 1) != 0, !t.localRotation.Equals(before[i].r));
                 Assert.Equal((m & 2) != 0, t.localScale.x != before[i].k);
                 if (c != before[i].c) seen += m & 4;
@@ -314,6 +315,7 @@ public class ShooterTests : Play
             seen += k.Count(x => x.name == "Boss(Clone)") + "" + k.Count(x => x.name == "Enemy(Clone)") + " ";
         }
         Assert.Equal("01 02 03 04 10 01 02 03 04 11 01 02 03 04 12 01 02 03 04 13 01 02 03 04 20 ", seen);
+        Frames(1);
         Shoot[] bosses = Kids("Enemies").Select(x => x.GetComponent<Shoot>()).ToArray();
         Assert.Equal(new[] { -125f, -105f }, bosses.Select(b => b.ShootVelocity));
         Assert.All(bosses, b => Assert.Equal(0.1f, b.ShootDelay));
@@ -330,17 +332,17 @@ public class ShooterTests : Play
         Frames(1);
         Bullet shot = Bullets().Single(b => b.Velocity.x < 0);
         Assert.InRange(Vector3.Distance(shot.transform.position, e.realPos), 0, 1);
-        Assert.Equal(0, e.transform.position.z);
-        Assert.NotEqual(0, e.realPos.z);
-        Frames(170);
-        Assert.InRange(e.realPos.x, 80, 100);
+        Assert.Equal(0.4f, e.GetComponent<Shoot>().ShootDelay);
         Flip();
-        Assert.Equal(new Vector3(e.realPos.x, 0, e.realPos.z), e.transform.position);
+        Assert.Equal(0, e.transform.position.y);
+        Assert.NotEqual(0, e.realPos.y);
         Assert.Equal(270, e.renderObject.transform.localEulerAngles.z, 2);
-        for (int i = 0; i < 4; i++) NextWave();
-        EnemyBehaviour boss = Script<EnemyBehaviour>("Boss(Clone)");
-        Frames(170);
-        Assert.InRange(boss.realPos.x, 50, 100);
+        Press(10, KeyCode.LeftArrow);
+        Flip();
+        Assert.Equal(48, e.transform.position.z, 3);
+        Assert.Equal(0, e.renderObject.transform.localEulerAngles.z);
+        Frames(110);
+        Assert.InRange(e.realPos.x, 80, 100);
     }
 
     [Fact]
