@@ -12,6 +12,7 @@ public static partial class Scenes
     public static void Register()
     {
         Host.Register("Title", Title);
+        Host.Register("Platform", Platform);
     }
 
     /// <summary>A new object under the parent, or a new inactive root woken by Wake.</summary>

@@ -166,11 +166,12 @@ namespace UnityEngine
             Missing(Deliver(go, method, value, hasArg), method, options);
         }
 
+        /// <summary>To the object and the children whose own active flag is set, as Unity's per-object active had it.</summary>
         internal static void Broadcast(GameObject go, string method, object value, bool hasArg, SendMessageOptions options)
         {
             bool found = false;
             foreach (GameObject g in Tree(go))
-                if (g == go || g.activeInHierarchy) found |= Deliver(g, method, value, hasArg);
+                if (g == go || g.activeSelf) found |= Deliver(g, method, value, hasArg);
             Missing(found, method, options);
         }
 

@@ -114,21 +114,29 @@ namespace UnityEngine
             return list;
         }
 
-        /// <summary>Sends OnTriggerEnter/OnTriggerExit to both objects when a trigger starts or stops overlapping.</summary>
+        /// <summary>Sends OnTriggerEnter/OnTriggerExit to both objects when a trigger starts or stops overlapping;
+        /// as in Unity, a collider disabled or deactivated inside a trigger sends no exit.</summary>
         internal static void Step()
         {
             List<Collider> all = Colliders();
             HashSet<(Collider, Collider)> now = new HashSet<(Collider, Collider)>();
             for (int i = 0; i < all.Count; i++)
                 for (int j = i + 1; j < all.Count; j++)
-                    if ((all[i].isTrigger || all[j].isTrigger) && all[i].Overlaps(all[j]))
+                    if ((all[i].isTrigger || all[j].isTrigger) && !SameBody(all[i], all[j]) && all[i].Overlaps(all[j]))
                         now.Add((all[i], all[j]));
             foreach ((Collider, Collider) p in now)
                 if (!touching.Contains(p)) Tell(p, "OnTriggerEnter");
             foreach ((Collider, Collider) p in touching)
-                if (!now.Contains(p) && p.Item1 && p.Item2) Tell(p, "OnTriggerExit");
+                if (!now.Contains(p) && all.Contains(p.Item1) && all.Contains(p.Item2)) Tell(p, "OnTriggerExit");
             touching.Clear();
             touching.UnionWith(now);
+        }
+
+        /// <summary>Colliders of one rigidbody do not touch each other.</summary>
+        static bool SameBody(Collider a, Collider b)
+        {
+            Rigidbody r = a.attachedRigidbody;
+            return r && r == b.attachedRigidbody;
         }
 
         static void Tell((Collider, Collider) p, string message)
