@@ -14,6 +14,7 @@ public static partial class Scenes
         Host.Register("Title", Title);
         Host.Register("Level1", Level1);
         Host.Register("Editor", Editor);
+        Host.Register("Platform", Platform);
     }
 
     /// <summary>A new object under the parent, or a new inactive root woken by Wake.</summary>
