@@ -12,7 +12,6 @@ namespace UnityEngine
         {
             public string kind, text;
             public Rect rect;
-            public override string ToString() { return kind + " " + rect + " " + text; }
         }
 
         public static readonly List<string> Sounds = new List<string>(), Particles = new List<string>();

@@ -72,7 +72,6 @@ namespace UnityEngine
 
         internal Quaternion rotation { get { return _parent ? _parent.rotation * localRotation : localRotation; } }
 
-        public Vector3 eulerAngles { get { return rotation.eulerAngles; } }
         public Vector3 localEulerAngles
         {
             get { return localRotation.eulerAngles; }
