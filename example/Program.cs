@@ -91,9 +91,17 @@ static class Program
             Changed("", string.Join("  ", where), ref positions);
         }
 
+        /// <summary>The new entries, a run of the same one shown once with its count ("Laser x12").</summary>
         static void Print(string what, List<string> list, ref int seen)
         {
-            if (list.Count > seen) Console.WriteLine(what + ": " + string.Join(", ", list.GetRange(seen, list.Count - seen)));
+            List<string> items = new List<string>();
+            for (int i = seen; i < list.Count; i++)
+            {
+                int n = 1;
+                for (; i + 1 < list.Count && list[i + 1] == list[i]; i++) n++;
+                items.Add(n > 1 ? list[i] + " x" + n : list[i]);
+            }
+            if (items.Count > 0) Console.WriteLine(what + ": " + string.Join(", ", items));
             seen = list.Count;
         }
 
