@@ -71,7 +71,7 @@ public static partial class Scenes
         push.AddComponent<PushObject>();
         Block("Feet", push.transform, new Vector3(0, -0.6f, 0), new Vector3(0.8f, 0.4f, 1), true).AddComponent<PlatformTrigger>();
         Block("PickupBox", level, new Vector3(-9, 0.2f, 0), new Vector3(1, 0.4f, 1), false).AddComponent<PickupObject>();
-        Wake("Player", "Main Camera", "Apple", "Bullet", "FallingPlatform", "Platform");
+        Wake("Player", "Main Camera", "Apple", "Bullet", "FallingPlatform", "Platform", "PickupBox");
     }
 
     /// <summary>001_part's Player (walking, jumping, squishing sprite) on wide ground, a ceiling to the right, a push box to the left.</summary>

@@ -44,7 +44,7 @@ public class EditorTests : Play
     static string Fields() { return string.Join(" ", new[] { 420, 470, 520, 570 }.Select(x => Field(x, 838))) + " " + Field(435, 883) + " " + Field(420, 793); }
     static Transform Block(int i, string layer = "Game") { return GameObject.Find(layer).transform.GetChild(i); }
     static int Blocks(string layer = "Game") { return GameObject.Find(layer).transform.GetChildCount(); }
-    static Vector3 At(float x, float y, float w, float h) { return new Vector3(x - 712 + w / 2, 484 - y - h / 2, 0); }
+    static Vector3 At(float x, float y, float w, float h) { return new Vector3(x - 712 + w / 2, 512 - y - h / 2, 0); }
     static string Tex(Transform t) { return t.renderer.material.mainTexture.name; }
     static int Index(string tex) { return Resources.LoadAll("PNG", typeof(Texture2D)).ToList().FindIndex(t => t.name == tex); }
     static string State(string layer) { return Host.Gui[Host.Gui.IndexOf(Drawn(layer)) - 1].text; }
@@ -59,19 +59,22 @@ public class EditorTests : Play
         Assert.All(new[] { "Block", "Ledge", "health" }, t => Assert.Equal("texture", Drawn(t).kind));
         Assert.False(Script<Player>("Player(Clone)").enabled);
         Assert.Equal(0, Time.timeScale);
-        Assert.Equal(484, Camera.main.orthographicSize);
+        Assert.Equal(512, Camera.main.orthographicSize);
         Assert.Equal(new Vector3(0, 0, -500), Camera.main.transform.position);
     }
 
     [Fact]
     public void DragDrawsBlockOfDragSizeWithCurrentTextureInGameLayer()
     {
-        Click("Ledge");
+        Host.Mouse(1100, 400);
+        Host.Scroll(-1);
+        Frames(1);
+        Click("wall");
         Draw(100, 100, 64, 32);
         Transform b = Block(0);
         Assert.Equal(At(100, 100, 64, 32), b.localPosition);
         Assert.Equal(new Vector3(64, 32, 50), b.localScale);
-        Assert.Equal("Ledge", Tex(b));
+        Assert.Equal("wall", Tex(b));
         Assert.Equal(1, Blocks());
     }
 
@@ -118,17 +121,17 @@ public class EditorTests : Play
     [Fact]
     public void LayerNameMakesItCurrentAndStateButtonCyclesShownTranslucentHidden()
     {
-        Click("Back1");
+        Click("Back3");
         Draw(100, 100, 32, 32);
         Assert.Equal(0, Blocks());
-        Transform b = Block(0, "Back1");
-        Rect r = Drawn("Back1").rect;
-        string states = State("Back1");
+        Transform b = Block(0, "Back3");
+        Rect r = Drawn("Back3").rect;
+        string states = State("Back3");
         for (int i = 0; i < 3; i++)
         {
             Click(r.x - 10, r.y + 10);
             Frames(1);
-            states += " " + State("Back1") + (GameObject.Find("Back1") ? " " + b.renderer.material.color.a : "");
+            states += " " + State("Back3") + (GameObject.Find("Back3") ? " " + b.renderer.material.color.a : "");
         }
         Assert.Equal("1 0.5 0.33 0 1 1", states);
         r = Drawn("Front1").rect;
@@ -143,14 +146,14 @@ public class EditorTests : Play
         Host.Mouse(500, 300);
         Host.Scroll(1);
         Frames(2);
-        Assert.Equal(242, Camera.main.orthographicSize);
+        Assert.Equal(256, Camera.main.orthographicSize);
         Assert.Equal("", Grid());
         Draw(100, 100, 32, 32);
         Assert.Equal(new Vector3(16, 16, 50), Block(0).localScale);
         Drag(500, 300, 536, 300, KeyCode.Mouse2);
-        Assert.Equal(new Vector3(-388, 242, -500), Camera.main.transform.position);
+        Assert.Equal(new Vector3(-388, 256, -500), Camera.main.transform.position);
         Drag(500, 300, 500, 300, KeyCode.Mouse2);
-        Assert.Equal(new Vector3(-356, 242, -500), Camera.main.transform.position);
+        Assert.Equal(new Vector3(-356, 256, -500), Camera.main.transform.position);
         Click("Grid? [x]");
         Frames(1);
         Assert.NotNull(Drawn("Grid? [ ]"));
@@ -188,7 +191,7 @@ public class EditorTests : Play
         Frames(3);
         Assert.Equal(v - 1.962f, p.velocity.y, 3);
         Assert.Equal(y + p.velocity.y * 0.02f, p.transform.position.y, 3);
-        Draw(600, 520, 400, 32);
+        Draw(600, 548, 400, 32);
         Click("Run");
         Assert.True(p.enabled);
         Host.Hold(KeyCode.RightArrow);
@@ -268,9 +271,9 @@ public class EditorTests : Play
     {
         Host.Mouse(500, 300);
         for (int i = 0; i < 7; i++) { Host.Scroll(1); Frames(1); }
-        Assert.Equal(968 / 64f, Camera.main.orthographicSize);
+        Assert.Equal(1024 / 64f, Camera.main.orthographicSize);
         for (int i = 0; i < 9; i++) { Host.Scroll(-1); Frames(1); }
-        Assert.Equal(1936, Camera.main.orthographicSize);
+        Assert.Equal(2048, Camera.main.orthographicSize);
         Assert.Equal("", Grid());
         Edit(870, 848, "a\b\b2");
         Assert.Equal("12", Field(870, 848));

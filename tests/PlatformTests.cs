@@ -74,12 +74,14 @@ public class PlatformTests : Play
         Hold(12, KeyCode.LeftArrow);
         Rigidbody box = Go("PushBox").rigidbody;
         Assert.Equal("Push", Go("PushBox").tag);
-        Assert.Equal(-2, box.velocity.x, 2);
+        Frames(10);
+        float x = T("PushBox").position.x;
+        Assert.True(x < -60.2f);
         box.velocity = Vector3.zero;
         Put("Player", -60, 40);
         Hold(60);
         Assert.Equal(15, T("Player").position.y, 3);
-        Assert.Equal(Vector3.zero, box.velocity);
+        Assert.Equal(x, T("PushBox").position.x);
         Go("Player").SendMessage("EnablePlayer", false);
         Hold(3, KeyCode.RightArrow);
         Assert.Equal(-60, T("Player").position.x, 3);
@@ -310,8 +312,8 @@ public class PlatformTests : Play
         Assert.Equal(T("Player").position.x, T("PickupBox").position.x, 3);
         Press(1, KeyCode.C);
         Assert.Equal(T("Level"), T("PickupBox").parent);
-        Assert.Equal(new Vector3(50 * T("Player").localScale.x, 0, 0), Go("PickupBox").rigidbody.velocity);
-        Assert.True(Go("PickupBox").collider.enabled && !Go("PickupBox").rigidbody.isKinematic);
+        Frames(40);
+        Assert.Equal(new Vector3(-3.5f, 0.2f, 0), T("PickupBox").position);
         Assert.Equal("Push", Go("PushBox").tag);
         Assert.Equal(RigidbodyConstraints.FreezePositionZ | RigidbodyConstraints.FreezeRotation, Go("PushBox").rigidbody.constraints);
     }
@@ -332,8 +334,9 @@ public class PlatformTests : Play
         Assert.Equal(T("Level"), first.transform.parent);
         Assert.False(first.collider.isTrigger || !first.rigidbody.isKinematic);
         Press(1, KeyCode.LeftControl);
-        Assert.False(first.rigidbody.isKinematic);
+        Frames(20);
         Assert.Equal(4, first.transform.position.z, 3);
+        Assert.True(first.transform.position.y < -0.1f && first.transform.position.x == x);
     }
 
     [Fact]
@@ -343,14 +346,14 @@ public class PlatformTests : Play
         Press(1, KeyCode.LeftControl);
         GameObject late = Go("Bullet");
         Frames(45);
-        Assert.True(late.transform.position.x < -24 && !late.rigidbody.isKinematic && late.transform.parent == null);
+        Assert.True(late.transform.position.x < -24 && late.transform.position.y < 0.7f && late.transform.parent == null);
         Start("Platform");
         Put("Player", 20, 1.5f);
         Press(1, KeyCode.RightArrow);
         Press(1, KeyCode.LeftControl);
         GameObject other = Go("Bullet");
-        Frames(10);
-        Assert.True(other.transform.position.x < 26 && !other.rigidbody.isKinematic);
+        Frames(20);
+        Assert.True(other.transform.position.x < 26 && other.transform.position.y < 1.5f);
         for (int i = 0; i < 9; i++) Press(1, KeyCode.LeftControl);
         Assert.True(other);
         Press(1, KeyCode.LeftControl);

@@ -37,7 +37,7 @@ namespace UnityEngine
     public static class Screen
     {
         public static int width { get { return 1424; } }
-        public static int height { get { return 968; } }
+        public static int height { get { return 1024; } }
     }
 
     public static class Application
@@ -230,6 +230,7 @@ namespace UnityEngine
             Each("Start", true);
             Physics.Step();
             Each("Update", false);
+            Physics.Move();
             Resume(false);
             foreach (Timed t in invokes.ToArray())
             {

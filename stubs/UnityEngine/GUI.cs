@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine's immediate-mode GUI: controls are recorded for the host, and a mouse
 // click released inside a control's rect presses a button, focuses a text field or flips a toggle;
 // typed characters reach the focused field through Event.current.character, and backspace, a key
-// rather than a character, removes its last one. Not Unity's code; written from what the scripts call.
+// rather than a character, removes its last one; the wheel scrolls the scroll view under the mouse. Not Unity's code; written from what the scripts call.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -71,11 +71,13 @@ namespace UnityEngine
             return r;
         }
 
-        static bool Clicked(Rect r)
+        static bool Over(Rect r)
         {
             Vector2 p = new Vector2(Input.mousePosition.x, Screen.height - Input.mousePosition.y);
-            return enabled && Input.GetMouseButtonUp(0) && clip.Contains(p) && r.Contains(p);
+            return clip.Contains(p) && r.Contains(p);
         }
+
+        static bool Clicked(Rect r) { return enabled && Input.GetMouseButtonUp(0) && Over(r); }
 
         public static void Label(Rect position, string text) { Record("label", position, text); }
         public static void Label(Rect position, string text, GUIStyle style) { Label(position, text); }
@@ -121,8 +123,12 @@ namespace UnityEngine
         public static void BeginGroup(Rect position) { Push(position, Vector2.zero); }
         public static void EndGroup() { Pop(); }
 
+        /// <summary>The wheel over the view scrolls it a page per unit, within its content.</summary>
         public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect)
         {
+            float wheel = Input.GetAxis("Mouse ScrollWheel");
+            if (wheel != 0 && Over(Screenwise(position)))
+                scrollPosition.y = Mathf.Clamp(scrollPosition.y - wheel * position.height, 0, Mathf.Max(0, viewRect.height - position.height));
             Push(position, scrollPosition);
             return scrollPosition;
         }

@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine's physics, kept plain: colliders are boxes of their object's world
-// scale, CharacterController.Move stops at solid colliders, and triggers report overlaps starting and
-// ending. Not Unity's code; written from what the scripts call.
+// scale, CharacterController.Move and non-kinematic rigidbodies stop at solid colliders, and triggers
+// report overlaps starting and ending. Not Unity's code; written from what the scripts call.
 using System;
 using System.Collections.Generic;
 
@@ -17,6 +17,24 @@ namespace UnityEngine
         public Vector3 velocity;
         public bool isKinematic;
         public RigidbodyConstraints constraints;
+
+        /// <summary>Falls with gravity and moves by its velocity, a stopped axis's velocity set to 0.</summary>
+        internal void Step()
+        {
+            velocity += Physics.gravity * Time.deltaTime;
+            if ((constraints & RigidbodyConstraints.FreezePositionZ) != 0) velocity.z = 0;
+            Vector3 motion = velocity * Time.deltaTime;
+            Collider c = collider;
+            if (!c || !c.enabled)
+            {
+                transform.position += motion;
+                return;
+            }
+            Collider[] stops = c.Sweep(motion, true);
+            if (stops[0] != null) velocity.x = 0;
+            if (stops[1] != null) velocity.y = 0;
+            if (stops[2] != null) velocity.z = 0;
+        }
     }
 
     public class Collider : Component
@@ -51,6 +69,37 @@ namespace UnityEngine
         }
 
         internal bool Overlaps(Collider o) { return Overlaps(o, 0) && Overlaps(o, 1) && Overlaps(o, 2); }
+
+        /// <summary>Moves the object axis by axis, stopping at enabled solid colliders in the way other than
+        /// those of its own body, and, for a rigidbody, at one it is already inside when moving towards its
+        /// centre; gives the collider that stopped each axis, or null.</summary>
+        internal Collider[] Sweep(Vector3 motion, bool body)
+        {
+            Collider[] stops = new Collider[3];
+            List<Collider> solids = Physics.Colliders().FindAll(c => !c.isTrigger && c != this && !Physics.SameBody(this, c));
+            for (int axis = 0; axis < 3; axis++)
+            {
+                float d = Get(motion, axis);
+                if (d == 0) continue;
+                foreach (Collider c in solids)
+                {
+                    if (!Overlaps(c, (axis + 1) % 3) || !Overlaps(c, (axis + 2) % 3)) continue;
+                    if (Overlaps(c, axis))
+                    {
+                        if (body && (Get(c.min, axis) + Get(c.max, axis) - Get(min, axis) - Get(max, axis)) * d > 0) { d = 0; stops[axis] = c; }
+                        continue;
+                    }
+                    float gap = d > 0 ? Get(c.min, axis) - Get(max, axis) : Get(c.max, axis) - Get(min, axis);
+                    if (d > 0 ? gap < -1e-3f || gap > d : gap > 1e-3f || gap < d) continue;
+                    d = d > 0 ? Math.Max(gap, 0) : Math.Min(gap, 0);
+                    stops[axis] = c;
+                }
+                Vector3 p = transform.position;
+                if (axis == 0) p.x += d; else if (axis == 1) p.y += d; else p.z += d;
+                transform.position = p;
+            }
+            return stops;
+        }
     }
 
     public class ControllerColliderHit
@@ -67,33 +116,15 @@ namespace UnityEngine
         public CollisionFlags Move(Vector3 motion)
         {
             CollisionFlags flags = CollisionFlags.None;
-            List<Collider> hits = new List<Collider>();
-            List<Collider> solids = Physics.Colliders().FindAll(c => !c.isTrigger && c != this);
+            Collider[] stops = Sweep(motion, false);
             for (int axis = 0; axis < 3; axis++)
-            {
-                float d = Get(motion, axis);
-                if (d == 0) continue;
-                Collider stop = null;
-                foreach (Collider c in solids)
-                {
-                    if (!Overlaps(c, (axis + 1) % 3) || !Overlaps(c, (axis + 2) % 3) || Overlaps(c, axis)) continue;
-                    float gap = d > 0 ? Get(c.min, axis) - Get(max, axis) : Get(c.max, axis) - Get(min, axis);
-                    if (d > 0 ? gap < -1e-3f || gap > d : gap > 1e-3f || gap < d) continue;
-                    d = d > 0 ? Math.Max(gap, 0) : Math.Min(gap, 0);
-                    stop = c;
-                }
-                Vector3 p = transform.position;
-                if (axis == 0) p.x += d; else if (axis == 1) p.y += d; else p.z += d;
-                transform.position = p;
-                if (stop == null) continue;
-                hits.Add(stop);
-                flags |= axis != 1 ? CollisionFlags.Sides : motion.y < 0 ? CollisionFlags.Below : CollisionFlags.Above;
-            }
+                if (stops[axis] != null)
+                    flags |= axis != 1 ? CollisionFlags.Sides : motion.y < 0 ? CollisionFlags.Below : CollisionFlags.Above;
             isGrounded = (flags & CollisionFlags.Below) != 0;
             Vector3 dir = motion;
             dir.Normalize();
-            foreach (Collider c in hits)
-                Engine.Send(gameObject, "OnControllerColliderHit", new ControllerColliderHit { collider = c, moveDirection = dir }, true, SendMessageOptions.DontRequireReceiver);
+            foreach (Collider c in stops)
+                if (c != null) Engine.Send(gameObject, "OnControllerColliderHit", new ControllerColliderHit { collider = c, moveDirection = dir }, true, SendMessageOptions.DontRequireReceiver);
             return flags;
         }
     }
@@ -116,6 +147,16 @@ namespace UnityEngine
 
         /// <summary>Sends OnTriggerEnter/OnTriggerExit to both objects when a trigger starts or stops overlapping;
         /// as in Unity, a collider disabled or deactivated inside a trigger sends no exit.</summary>
+        /// <summary>Moves the non-kinematic rigidbodies of the scene.</summary>
+        internal static void Move()
+        {
+            foreach (GameObject go in Engine.SceneObjects())
+            {
+                Rigidbody r = go.rigidbody;
+                if (r && !r.isKinematic) r.Step();
+            }
+        }
+
         internal static void Step()
         {
             List<Collider> all = Colliders();
@@ -133,7 +174,7 @@ namespace UnityEngine
         }
 
         /// <summary>Colliders of one rigidbody do not touch each other.</summary>
-        static bool SameBody(Collider a, Collider b)
+        internal static bool SameBody(Collider a, Collider b)
         {
             Rigidbody r = a.attachedRigidbody;
             return r && r == b.attachedRigidbody;
