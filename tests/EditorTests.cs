@@ -89,6 +89,9 @@ public class EditorTests : Play
         Assert.Equal(At(50, 100, 64, 32), Block(0).localPosition);
         Click("Revert");
         Assert.Equal(At(100, 100, 64, 32), Block(0).localPosition);
+        Click("Grid? [x]");
+        Assert.Equal("100", Field(420, 838));
+        Assert.Equal(At(100, 100, 64, 32), Block(0).localPosition);
         Edit(420, 793, "\bab");
         Assert.Equal("ab", Block(0).name);
         Assert.Equal("Ledge", Tex(Block(0)));
@@ -304,6 +307,14 @@ public class EditorTests : Play
         Click("Load");
         Frames(1);
         Assert.Equal("0 1", Block(0).name + " " + Block(1).name);
+        Edit(10, 868, "\bc");
+        Click("Load");
+        Frames(1);
+        Assert.NotNull(Drawn("Error opening file."));
+        Draw(300, 300, 32, 32);
+        Assert.Equal(2, Blocks());
+        Assert.Equal(1, Blocks("Front1"));
+        Assert.Empty(Host.Errors);
     }
 
     [Fact]

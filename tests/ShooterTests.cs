@@ -83,7 +83,8 @@ public class ShooterTests : Play
         Assert.True(b);
         Frames(1);
         Assert.False(b);
-        Frames(10);
+        for (int i = 0; i < 200 && !Bullets().Any(x => x.Velocity.x < 0); i++) Frames(1);
+        Frames(5);
         Bullet e = Bullets().First(x => x.Velocity.x < 0);
         Assert.NotEqual(0, e.Velocity.z);
         Assert.Equal(0, e.transform.position.z);
@@ -122,7 +123,7 @@ public class ShooterTests : Play
         Assert.Equal(2, e.gameObject.GetComponentsInChildren<Explode>().Length);
         Frames(30);
         Assert.False(e);
-        Assert.Equal(110, Script<PlayerStats>("Player").score);
+        Assert.Equal(100, Script<PlayerStats>("Player").score);
     }
 
     [Fact]
@@ -152,7 +153,7 @@ public class ShooterTests : Play
         GameObject p = Go("Player");
         PlayerStats s = p.GetComponent<PlayerStats>();
         Assert.Equal("health", Host.Gui[0].text);
-        Assert.Equal(new[] { "9", "SCORE ", "110", "BEST ", "0" }, Host.Gui.Skip(1).Select(g => g.text));
+        Assert.Equal(new[] { "10", "SCORE ", "100", "BEST ", "0" }, Host.Gui.Skip(1).Select(g => g.text));
         while (s.health > 1)
         {
             p.SendMessage("OnHit");
@@ -318,7 +319,8 @@ public class ShooterTests : Play
         Frames(1);
         Shoot[] bosses = Kids("Enemies").Select(x => x.GetComponent<Shoot>()).ToArray();
         Assert.Equal(new[] { -125f, -105f }, bosses.Select(b => b.ShootVelocity));
-        Assert.All(bosses, b => Assert.Equal(0.1f, b.ShootDelay));
+        Assert.Equal(0.475f, bosses[0].ShootDelay, 4);
+        Assert.Equal(0.495f, bosses[1].ShootDelay, 4);
     }
 
     [Fact]
@@ -327,12 +329,12 @@ public class ShooterTests : Play
         Start("Level1");
         Frames(51);
         EnemyBehaviour e = Script<EnemyBehaviour>("Enemy(Clone)");
-        Frames(19);
+        Frames(100);
         Assert.DoesNotContain(Bullets(), b => b.Velocity.x < 0);
         Frames(1);
         Bullet shot = Bullets().Single(b => b.Velocity.x < 0);
         Assert.InRange(Vector3.Distance(shot.transform.position, e.realPos), 0, 1);
-        Assert.Equal(0.4f, e.GetComponent<Shoot>().ShootDelay);
+        Assert.Equal(2, e.GetComponent<Shoot>().ShootDelay);
         Flip();
         Assert.Equal(0, e.transform.position.y);
         Assert.NotEqual(0, e.realPos.y);
@@ -343,6 +345,8 @@ public class ShooterTests : Play
         Assert.Equal(0, e.renderObject.transform.localEulerAngles.z);
         Frames(110);
         Assert.InRange(e.realPos.x, 80, 100);
+        for (int i = 0; i < 400 && e.GetComponent<Shoot>().ShootDelay == 2; i++) Frames(1);
+        Assert.Equal(0.5f, e.GetComponent<Shoot>().ShootDelay);
     }
 
     [Fact]
@@ -368,8 +372,12 @@ public class ShooterTests : Play
         Start("Level1");
         Frames(2990);
         Assert.DoesNotContain(Kids("Walls"), w => w.tag == "EnemyWall");
-        Frames(20);
-        GameObject[] hostile = Kids("Walls").Where(w => w.tag == "EnemyWall").ToArray();
+        GameObject[] hostile = new GameObject[0];
+        for (int wave = 0; wave < 4 && hostile.Length == 0; wave++)
+        {
+            Frames(wave == 0 ? 20 : 1000);
+            hostile = Kids("Walls").Where(w => w.tag == "EnemyWall").ToArray();
+        }
         Assert.NotEmpty(hostile);
         Assert.All(hostile, w => Assert.InRange(w.transform.position.x, 11, 50));
         Assert.All(hostile, w => Assert.Equal(new Color(0.52f, 0, 0.7f), w.GetComponent<Wall>().color));

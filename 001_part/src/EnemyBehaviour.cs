@@ -36,8 +36,8 @@ public class EnemyBehaviour : MonoBehaviour {
         float subVel = Mathf.Min(100, (mod * 5));
         shoot.ShootVelocity -= subVel;
 
-        // Shot delay is the smaller of 0.1 and the lowered delay, so it never goes above 0.1.
-        shoot.ShootDelay = Mathf.Min(0.10f, (shoot.ShootDelay - (0.005f * mod))) ;
+        // Shot delay is the larger of 0.1 and the lowered delay, so it never goes below 0.1.
+        shoot.ShootDelay = Mathf.Max(0.10f, (shoot.ShootDelay - (0.005f * mod))) ;
     }
 	
 	// Update is called once per frame

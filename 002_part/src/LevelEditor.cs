@@ -434,6 +434,7 @@ public class LevelEditor : MonoBehaviour {
 			}
 			if ( GUI.Button( new Rect( leftOffset + 280 , EditorHeight + 30 , 80 , 30 ) , "Revert" ) ) {
 				RevertObjectState();
+				InitProperties( selectedGuiIndex );
 				isChanged = false;
 			} else if ( GUI.Button( new Rect( leftOffset + 280 , EditorHeight + 80 , 80 , 30 ) , "Apply" ) || Input.GetKey( KeyCode.Space ) ) {
 				if ( isChanged ) {
@@ -1112,8 +1113,9 @@ public class LevelEditor : MonoBehaviour {
 			try {
 				// Resources.LoadAssetAtPath works only inside the Unity editor.
 				GameObject asset = Resources.LoadAssetAtPath( "Assets/LevelData/" + filename + ".prefab" , typeof(GameObject) ) as GameObject;
+				GameObject root = Instantiate( asset ) as GameObject;
 				Destroy( levelRoot );
-				levelRoot = Instantiate( asset ) as GameObject;
+				levelRoot = root;
 				levelRoot.name = "LevelRoot";
 				// The loaded prefab brings its own layers, so the old ones are destroyed. Nulling
 				// the array makes LateUpdate find the new ones again.
@@ -1121,18 +1123,18 @@ public class LevelEditor : MonoBehaviour {
 					Destroy( l );
 				}
 				layerObjects = null;
+				if ( filename != tempFile ) {
+					file_status = "Load Completed!";
+					message_timer = 5f;
+				}
 			} catch {
 				file_status = "Error opening file.";
+				message_timer = 5f;
 			}
 
 			ResetProperties();
 
 			CreatePlayer();
-
-			if ( filename != tempFile ) {
-				file_status = "Load Completed!";
-				message_timer = 5f;
-			}
 		}
 		isDialogOpen = false;
 		isMouseDown = false;
