@@ -12,12 +12,7 @@ public static partial class Scenes
         block.AddComponent<Collider>();
         GameObject player = Host.Prefab("Player");
         player.transform.localScale = new Vector3(32, 32, 32);
-        player.AddComponent<CharacterController>();
-        player.AddComponent<Player>();
-        player.AddComponent<Squish>();
-        GameObject sprite = Obj("Sprite", player.transform);
-        sprite.AddComponent<SpriteAnimation>().animations = new SpriteAnimation.Clip[0];
-        sprite.AddComponent<Renderer>();
+        Walker(player);
         LevelEditor editor = Obj("LevelEditor", null).AddComponent<LevelEditor>();
         editor.prefabBaseObject = block;
         editor.prefabPlayer = player;

@@ -81,7 +81,13 @@ public static partial class Scenes
         Block("Ground", null, new Vector3(0, -50, 0), new Vector3(2000, 100, 100), false);
         Block("Ceiling", null, new Vector3(150, 20, 0), new Vector3(100, 10, 100), false);
         Block("PushBox", null, new Vector3(-60, 5, 0), new Vector3(10, 10, 10), false).AddComponent<PushObject>();
-        GameObject player = Obj("Player", null, new Vector3(0, 5, 0), new Vector3(10, 10, 10));
+        Walker(Obj("Player", null, new Vector3(0, 5, 0), new Vector3(10, 10, 10)));
+        Wake("Player", "Sprite", "PushBox");
+    }
+
+    /// <summary>001_part's Player on the object, with Squish and a stand/walk SpriteAnimation on a Sprite child.</summary>
+    static void Walker(GameObject player)
+    {
         player.AddComponent<CharacterController>();
         player.AddComponent<Player>();
         GameObject sprite = Obj("Sprite", player.transform);
@@ -91,6 +97,5 @@ public static partial class Scenes
         anim.animations = new[] {
             new SpriteAnimation.Clip { name = "stand", frames = new[] { new Texture2D(1, 1) { name = "stand" } } },
             new SpriteAnimation.Clip { name = "walk", frames = new[] { new Texture2D(1, 1) { name = "walk0" }, new Texture2D(1, 1) { name = "walk1" } } } };
-        Wake("Player", "PushBox");
     }
 }

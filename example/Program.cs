@@ -62,7 +62,8 @@ static class Program
         Host.Run(Math.Max(frames, 1));
     }
 
-    /// <summary>Prints what changed since the last look: scene, sounds, particles, GUI text, watched objects.</summary>
+    /// <summary>Prints what changed since the last look: scene, sounds, particles, GUI text, watched objects
+    /// (position, GUITexture alpha, texture).</summary>
     class Display
     {
         int loaded, sounds, particles, errors;
@@ -86,9 +87,16 @@ static class Program
             foreach (string name in Scenes.Watched)
             {
                 GameObject go = GameObject.Find(name);
-                where.Add(name + " " + (go ? go.transform.position.ToString() : "hidden"));
+                where.Add(name + " " + (go ? go.transform.position + Looks(go) : "hidden"));
             }
             Changed("", string.Join("  ", where), ref positions);
+        }
+
+        /// <summary>The GUITexture's alpha and the texture on the renderer's material, where the object has them.</summary>
+        static string Looks(GameObject go)
+        {
+            string looks = go.guiTexture ? " alpha " + Math.Round(go.guiTexture.color.a, 2).ToString(CultureInfo.InvariantCulture) : "";
+            return go.renderer && go.renderer.material.mainTexture ? looks + " " + go.renderer.material.mainTexture.name : looks;
         }
 
         /// <summary>The new entries, a run of the same one shown once with its count ("Laser x12").</summary>

@@ -11,10 +11,12 @@ public static partial class Scenes
 
     public static void Register()
     {
+        Host.Register("Splash", Splash);
         Host.Register("Title", Title);
         Host.Register("Level1", Level1);
         Host.Register("Editor", Editor);
         Host.Register("Platform", Platform);
+        Host.Register("Yard", PlayerYard);
     }
 
     /// <summary>A new object under the parent, or a new inactive root woken by Wake.</summary>
@@ -53,6 +55,20 @@ public static partial class Scenes
         foreach (string sound in new[] { "Laser", "Death", "Explode", "Coin", "Hit", "WallHit", "Jump", "HighJump", "Throw" })
             Obj(sound, cam.transform).AddComponent<AudioSource>();
         return cam;
+    }
+
+    /// <summary>A full splash image that fades out after a second, then the title.</summary>
+    public static void Splash()
+    {
+        GameObject splash = Obj("Splash", null);
+        splash.AddComponent<GUITexture>().color = Color.white;
+        FadeOut fade = splash.AddComponent<FadeOut>();
+        fade.delay = 1;
+        fade.duration = 1;
+        LoadLevelAfter after = splash.AddComponent<LoadLevelAfter>();
+        after.levelname = "Title";
+        after.time = 3;
+        Wake("Splash");
     }
 
     public static void Title()

@@ -203,6 +203,11 @@ public class EditorTests : Play
         Assert.True(p.transform.position.x > 100);
         Assert.Equal(100, Camera.main.transform.position.x);
         Assert.Equal(80, GameObject.Find("Back3").transform.position.x, 3);
+        Host.Hold(KeyCode.LeftArrow);
+        Frames(2);
+        Press(1, KeyCode.UpArrow);
+        Frames(10);
+        Assert.Equal(-32, p.transform.localScale.x);
         Click("Stop");
         Frames(1);
         Assert.Equal(1, Blocks());

@@ -20,7 +20,7 @@ public class PlatformTests : Play
     [Fact]
     public void PlayerWalksWithSpriteAnimationJumpsAndSquishes()
     {
-        Scenes.PlayerYard();
+        Start("Yard");
         Renderer sprite = Go("Sprite").renderer;
         HashSet<string> shown = new HashSet<string>();
         for (int i = 0; i < 12; i++) { Hold(1, KeyCode.RightArrow); shown.Add(sprite.material.mainTexture.name); }
@@ -41,7 +41,7 @@ public class PlatformTests : Play
     [Fact]
     public void PlayerJumpsHigherWhileUpIsHeldTwiceInTheAirAndACeilingEndsTheJump()
     {
-        Scenes.PlayerYard();
+        Start("Yard");
         Frames(1);
         Host.Hold(KeyCode.UpArrow);
         float held = Peak(40);
@@ -70,7 +70,7 @@ public class PlatformTests : Play
     [Fact]
     public void PlayerPushesSidewaysOnlyAndIsSwitchedByEnableAndMode()
     {
-        Scenes.PlayerYard();
+        Start("Yard");
         Hold(12, KeyCode.LeftArrow);
         Rigidbody box = Go("PushBox").rigidbody;
         Assert.Equal("Push", Go("PushBox").tag);

@@ -235,22 +235,15 @@ public class ShooterTests : Play
     [Fact]
     public void FadeOutFadesAfterItsDelayAndLoadLevelAfterLoadsOnTime()
     {
-        Start("Level1");
-        GameObject go = new GameObject("Fader");
-        GUITexture tex = go.AddComponent<GUITexture>();
-        FadeOut fade = go.AddComponent<FadeOut>();
-        fade.delay = 1;
-        fade.duration = 0.5f;
-        LoadLevelAfter after = go.AddComponent<LoadLevelAfter>();
-        after.levelname = "Title";
-        after.time = 2;
+        Start("Splash");
+        GUITexture tex = Script<GUITexture>("Splash");
         Frames(50);
-        Assert.Equal(0.5f, tex.color.a);
-        Frames(13);
+        Assert.Equal(1, tex.color.a);
+        Frames(26);
         Assert.InRange(tex.color.a, 0.4f, 0.6f);
-        Frames(37);
+        Frames(74);
         Assert.Equal(0, tex.color.a);
-        Assert.Equal("Level1", Host.Loaded.Last());
+        Assert.Equal("Splash", Host.Loaded.Last());
         Frames(1);
         Assert.Equal("Title", Host.Loaded.Last());
     }
