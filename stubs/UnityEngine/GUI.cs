@@ -1,7 +1,8 @@
 // Stand-in for the Unity engine's immediate-mode GUI: controls are recorded for the host, and a mouse
 // click released inside a control's rect presses a button, focuses a text field or flips a toggle;
 // typed characters reach the focused field through Event.current.character, and backspace, a key
-// rather than a character, removes its last one; the wheel scrolls the scroll view under the mouse. Not Unity's code; written from what the scripts call.
+// rather than a character, removes its last one; the wheel scrolls the scroll view under the mouse.
+// Not Unity's code; written from what the scripts call.
 using System.Collections.Generic;
 
 namespace UnityEngine

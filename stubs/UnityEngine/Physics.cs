@@ -145,8 +145,6 @@ namespace UnityEngine
             return list;
         }
 
-        /// <summary>Sends OnTriggerEnter/OnTriggerExit to both objects when a trigger starts or stops overlapping;
-        /// as in Unity, a collider disabled or deactivated inside a trigger sends no exit.</summary>
         /// <summary>Moves the non-kinematic rigidbodies of the scene.</summary>
         internal static void Move()
         {
@@ -157,6 +155,8 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>Sends OnTriggerEnter/OnTriggerExit to both objects when a trigger starts or stops overlapping;
+        /// as in Unity, a collider disabled or deactivated inside a trigger sends no exit.</summary>
         internal static void Step()
         {
             List<Collider> all = Colliders();
