@@ -86,4 +86,11 @@ public static partial class Scenes
         rotate.Bullets = factory;
         Wake("Player", "Main Camera", "Enemy(Clone)");
     }
+
+    /// <summary>Level1 with the camera flipping by itself.</summary>
+    public static void Level1Auto()
+    {
+        Level1();
+        GameObject.Find("Main Camera").GetComponent<CameraRotate>().isAutoRotate = true;
+    }
 }

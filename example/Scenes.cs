@@ -14,6 +14,7 @@ public static partial class Scenes
         Host.Register("Splash", Splash);
         Host.Register("Title", Title);
         Host.Register("Level1", Level1);
+        Host.Register("Level1Auto", Level1Auto);
         Host.Register("Editor", Editor);
         Host.Register("Platform", Platform);
         Host.Register("Yard", PlayerYard);

@@ -76,6 +76,13 @@ public class EditorTests : Play
         Assert.Equal(new Vector3(64, 32, 50), b.localScale);
         Assert.Equal("wall", Tex(b));
         Assert.Equal(1, Blocks());
+        for (int i = 1; i < 40; i++) Draw(100 + i % 20 * 40, 100 + i / 20 * 40, 32, 32);
+        Host.Mouse(1300, 400);
+        Host.Scroll(-1);
+        Frames(1);
+        Click(1300, 750);
+        Frames(1);
+        Assert.Equal("860 140 32 32 " + Index("wall") + " 39", Fields());
     }
 
     [Fact]
@@ -320,6 +327,10 @@ public class EditorTests : Play
         Assert.Equal(2, Blocks());
         Assert.Equal(1, Blocks("Front1"));
         Assert.Empty(Host.Errors);
+        Click("Run");
+        Host.Hold(KeyCode.RightArrow);
+        Frames(30);
+        Assert.True(GameObject.Find("Front1").transform.position.x < 0);
     }
 
     [Fact]

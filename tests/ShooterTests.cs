@@ -251,8 +251,7 @@ public class ShooterTests : Play
     [Fact]
     public void AutomaticFlipsComeWhenSetAndStopAtGameOver()
     {
-        Start("Level1");
-        Script<CameraRotate>("Main Camera").isAutoRotate = true;
+        Start("Level1Auto");
         BulletFactory factory = Script<BulletFactory>("BulletFactory");
         string modes = "";
         for (int f = 0; f < 700; f++)

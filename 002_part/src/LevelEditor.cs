@@ -304,7 +304,7 @@ public class LevelEditor : MonoBehaviour {
 		sideRect = new Rect( EditorWidth + topBarHeight , 0 , topBarHeight-5 , EditorHeight );
 		GUI.DrawTexture( sideRect , menuBG );
 		if ( rootObject != null ) {
-			objScrollView = GUI.BeginScrollView( sideRect , objScrollView , new Rect(0,0,topBarHeight-21,rootObject.transform.GetChildCount() * 30 ) );
+			objScrollView = GUI.BeginScrollView( sideRect , objScrollView , new Rect(0,0,topBarHeight-21,rootObject.transform.GetChildCount() * 32 ) );
 			int prevIndex = selectedGuiIndex;
 			for ( int i=0; i < rootObject.transform.GetChildCount (); i++ ) {
 				Transform child = rootObject.transform.GetChild( i );
@@ -1109,11 +1109,11 @@ public class LevelEditor : MonoBehaviour {
 			OnNewFile();
 
 			CameraFollow cf = Camera.main.GetComponent<CameraFollow>();
-			cf.ClearLayers();
 			try {
 				// Resources.LoadAssetAtPath works only inside the Unity editor.
 				GameObject asset = Resources.LoadAssetAtPath( "Assets/LevelData/" + filename + ".prefab" , typeof(GameObject) ) as GameObject;
 				GameObject root = Instantiate( asset ) as GameObject;
+				cf.ClearLayers();
 				Destroy( levelRoot );
 				levelRoot = root;
 				levelRoot.name = "LevelRoot";
