@@ -201,7 +201,7 @@ public class ShooterTests : Play
                 Assert.True(t.localPosition.x < before[i].x);
                 Assert.Equal((m & 1) != 0, !t.localRotation.Equals(before[i].r));
                 Assert.Equal((m & 2) != 0, t.localScale.x != before[i].k);
-                if (c != before[i].c) seen += m & 4;
+                if (!c.Equals(before[i].c)) seen += m & 4;
             }
         }
         Assert.Contains("w", seen);

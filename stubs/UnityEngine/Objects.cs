@@ -9,9 +9,6 @@ namespace UnityEngine
 {
     public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 
-    [AttributeUsage(AttributeTargets.Field)]
-    public class SerializeField : Attribute { }
-
     public class Object
     {
         string _name;
@@ -211,11 +208,11 @@ namespace UnityEngine
     {
         internal bool awoken, started;
 
-        // A script's own fields are cloned when public or [SerializeField], as the inspector keeps them.
+        // A script's public fields are cloned, as the inspector keeps them.
         internal override bool Copied(FieldInfo f)
         {
             if (f.DeclaringType.Assembly == typeof(MonoBehaviour).Assembly) return f.Name == "enabled";
-            return (f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && !f.IsNotSerialized && !f.IsInitOnly;
+            return f.IsPublic && !f.IsNotSerialized && !f.IsInitOnly;
         }
 
         public Coroutine StartCoroutine(IEnumerator routine)
