@@ -230,6 +230,12 @@ public class ShooterTests : Play
         ship.materialFile = "edited";
         Frames(1);
         Assert.Equal("ship", ship.materialFile);
+        GameObject blank = new GameObject("Blank");
+        blank.AddComponent<Renderer>();
+        blank.AddComponent<BaseMaterial>().materialFile = "missing.png";
+        Frames(2);
+        Assert.Equal("missing", blank.GetComponent<BaseMaterial>().materialFile);
+        Assert.Empty(Host.Errors);
     }
 
     [Fact]

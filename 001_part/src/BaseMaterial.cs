@@ -35,7 +35,8 @@ public class BaseMaterial : MonoBehaviour
     public virtual void Update()
     {
         // Each frame the field is set to the current texture name, so an edit in the inspector is
-        // overwritten.
-        materialFile = renderer.material.mainTexture.name;
+        // overwritten; without a texture the field keeps its value.
+        if (renderer.material.mainTexture)
+            materialFile = renderer.material.mainTexture.name;
     }
 }

@@ -102,7 +102,7 @@ public class Bullet : MonoBehaviour {
 
 
         // Without a factory the bullet just drifts on its velocity and never snaps to the player's
-        // plane or gets removed.
+        // plane or gets removed past 250.
         if (bulletFactory)
         {
             _mode = camRotate.GetCurrentMode();
@@ -156,7 +156,10 @@ public class Bullet : MonoBehaviour {
         {
             // Receivers without OnHit are ignored.
             hit.gameObject.SendMessage("OnHit", SendMessageOptions.DontRequireReceiver);
-            bulletFactory.OnDestroyBullet(this);
+            if (bulletFactory)
+                bulletFactory.OnDestroyBullet(this);
+            else
+                Destroy(gameObject);
         }
 
     }

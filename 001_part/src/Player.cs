@@ -160,7 +160,7 @@ public class Player : MonoBehaviour {
 		transform.position = position;
 		// Hitting a ceiling while rising ends the jump and spends all air jumps, so the player
 		// falls straight down.
-		if(flags == CollisionFlags.Above && velocity.y > 0) {
+		if((flags & CollisionFlags.Above) != 0 && velocity.y > 0) {
 			iCanJump = 0;
 			velocity = Vector3.zero;
 			jumpTimer = 0;
