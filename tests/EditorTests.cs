@@ -100,6 +100,8 @@ public class EditorTests : Play
         Assert.Equal("100", Field(420, 838));
         Assert.Equal(At(100, 100, 64, 32), Block(0).localPosition);
         Edit(420, 793, "\bab");
+        Press(1, KeyCode.Delete, KeyCode.LeftArrow);
+        Assert.Equal(At(100, 100, 64, 32), Block(0).localPosition);
         Assert.Equal("ab", Block(0).name);
         Assert.Equal("Ledge", Tex(Block(0)));
         Click("Apply");
@@ -245,6 +247,8 @@ public class EditorTests : Play
         Click("0");
         Pick(210, 110, KeyCode.LeftShift);
         Assert.Equal("- 100 - 32 0 -", Fields());
+        Press(1, KeyCode.DownArrow);
+        Assert.Empty(Host.Errors);
         Edit(470, 838, "\b\b\b50");
         Assert.Equal(At(100, 50, 32, 32), Block(0).localPosition);
         Assert.Equal(At(200, 50, 64, 32), Block(1).localPosition);

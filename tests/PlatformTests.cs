@@ -246,6 +246,7 @@ public class PlatformTests : Play
     public void MovingPlatformCarriesThePlayerAndTheBoxOnItsTrigger()
     {
         Start("Platform");
+        Put("Player", 31, 2);
         Frames(2);
         Assert.Equal(T("Platform"), T("PushBox").parent);
         float box = T("PushBox").position.y - T("Platform").position.y;
@@ -259,6 +260,8 @@ public class PlatformTests : Play
         Frames(10);
         Assert.True(T("Platform").position.y < 3);
         Assert.Equal(T("Platform").position.y + 1, T("Player").position.y, 2);
+        Put("Player", 32.8f, T("Platform").position.y + 1);
+        for (int i = 0; i < 3; i++) { Frames(1); Assert.Equal(T("Platform"), T("Player").parent); }
     }
 
     [Fact]
@@ -266,8 +269,9 @@ public class PlatformTests : Play
     {
         Start("Platform");
         Script<MovingPlatform>("Platform").type = 1;
+        Put("Player", 31, 2);
         Frames(2);
-        Put("Player", 31, -2);
+        Put("Player", 31, -0.2f);
         Frames(2);
         Assert.False(Go("Platform").collider.enabled);
         Assert.Equal(T("Platform"), T("PushBox").parent);

@@ -17,8 +17,10 @@ public AudioSource coinSound;
         // step is clipped to the remainder and the direction flips.
         if (_totalMovement+length > _movementHeight)
         {
-            length = _movementHeight - _totalMovement;
-            _totalMovement = 0;
+            // The remainder is negated against the flipped direction, so it still finishes the
+            // old one, and the counter starts the new one at 0.
+            length = _totalMovement - _movementHeight;
+            _totalMovement = -length;
 
             _direction *= -1;
         }

@@ -10,7 +10,7 @@ private Color _color;
 
     void Start()
     {
-        _resetPositon = gameObject.transform.position;
+        _resetPositon = gameObject.transform.parent.position;
         // Original colour is kept for when the trigger fires; until then the platform shows grey.
         _color = gameObject.renderer.material.color;
 
@@ -63,8 +63,7 @@ private Color _color;
         gameObject.renderer.enabled = true;
         _timer = 0;
         _status = 0;
-        // Assumes the trigger began at the parent's position, since the saved spot is the
-        // trigger's own.
+        // The parent goes back to the spot it started from.
         transform.parent.position = _resetPositon;
 
         gameObject.renderer.material.color = new Color(0.8f, 0.8f, 0.8f);

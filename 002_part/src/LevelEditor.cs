@@ -410,8 +410,10 @@ public class LevelEditor : MonoBehaviour {
 			}
 			// An index past the texture list falls back to the value from before this edit.
 			if ( tex >= textureArray.Length ) {
-				tex = int.Parse( prev );
-				sel_texture = tex.ToString();
+				if ( !int.TryParse( prev , out tex ) ) {
+					tex = -1;
+				}
+				sel_texture = prev;
 			}
 
 			if ( tex >= 0 ) {
@@ -659,7 +661,7 @@ public class LevelEditor : MonoBehaviour {
 		int w = Mathf.RoundToInt( child.localScale.x );
 		int h = Mathf.RoundToInt( child.localScale.y );
 		
-		int tex = FindTexture( child.renderer.material.mainTexture.name );
+		int tex = FindTextureWithFilename( child.renderer.material.mainTexture.name );
 		sel_x = InitProperty( sel_x , actual_x.ToString() );
 		sel_y = InitProperty( sel_y , actual_y.ToString() );
 		sel_w = InitProperty( sel_w , w.ToString() );
@@ -767,7 +769,7 @@ public class LevelEditor : MonoBehaviour {
 	}
 
 	private GameObject CreateBaseObject( Rect rect , int texIndex , string name ) {
-		return CreateBaseObject( rect , texIndex , (createIndex++).ToString() , rootObject );
+		return CreateBaseObject( rect , texIndex , name , rootObject );
 	}
 
 	private GameObject CreateBaseObject( Rect rect , int texIndex , string name , GameObject parent ) {
@@ -970,25 +972,27 @@ public class LevelEditor : MonoBehaviour {
 			message_timer -= Time.deltaTime;
 		}
 
-		// shortcuts
-		if ( Input.GetKeyUp(KeyCode.Delete) ) {
-			DeleteSelectedObject();
-		} else if ( Input.GetKeyUp( KeyCode.R ) ) {
-			SelectTool( 0 );
-		} else if ( Input.GetKeyUp( KeyCode.M ) ) {
-			SelectTool( 1 );
-		} else if ( Input.GetKeyUp( KeyCode.S ) ) {
-			SelectTool( 2 );
-		}
+		// shortcuts, while no text field has the keyboard focus
+		if ( GUIUtility.keyboardControl == 0 ) {
+			if ( Input.GetKeyUp(KeyCode.Delete) ) {
+				DeleteSelectedObject();
+			} else if ( Input.GetKeyUp( KeyCode.R ) ) {
+				SelectTool( 0 );
+			} else if ( Input.GetKeyUp( KeyCode.M ) ) {
+				SelectTool( 1 );
+			} else if ( Input.GetKeyUp( KeyCode.S ) ) {
+				SelectTool( 2 );
+			}
 
-		if ( Input.GetKeyUp( KeyCode.LeftArrow ) ) {
-			NudgeSelectedGUI( -grid , 0 );
-		} else if ( Input.GetKeyUp( KeyCode.RightArrow ) ) {
-			NudgeSelectedGUI( grid , 0 );
-		} else if ( Input.GetKeyUp( KeyCode.DownArrow ) ) {
-			NudgeSelectedGUI( 0 , grid );
-		} else if ( Input.GetKeyUp( KeyCode.UpArrow ) ) {
-			NudgeSelectedGUI( 0 , -grid );
+			if ( Input.GetKeyUp( KeyCode.LeftArrow ) ) {
+				NudgeSelectedGUI( -grid , 0 );
+			} else if ( Input.GetKeyUp( KeyCode.RightArrow ) ) {
+				NudgeSelectedGUI( grid , 0 );
+			} else if ( Input.GetKeyUp( KeyCode.DownArrow ) ) {
+				NudgeSelectedGUI( 0 , grid );
+			} else if ( Input.GetKeyUp( KeyCode.UpArrow ) ) {
+				NudgeSelectedGUI( 0 , -grid );
+			}
 		}
 
 		// A changed selection size, such as from a click, Delete or Copy, refills the property
@@ -1026,9 +1030,9 @@ public class LevelEditor : MonoBehaviour {
 	}
 
 	private void NudgeSelectedGUI( int x , int y ) {
-		if ( sel_x != null ) {
-			int px = int.Parse( sel_x );
-			int py = int.Parse( sel_y );
+		// A multi-selection with differing positions shows "-" and is not nudged.
+		int px , py;
+		if ( int.TryParse( sel_x , out px ) && int.TryParse( sel_y , out py ) ) {
 			if ( Input.GetKey( KeyCode.LeftShift ) ) {
 				// With shift held, the position moves one snap step and lands on a multiple of
 				// snap. With px 37, x 1 and snap 16: 53/16 ≈ 3.31, which rounds to 3, giving 48.
@@ -1147,8 +1151,8 @@ public class LevelEditor : MonoBehaviour {
 	}
 
 	private int FindTextureWithFilename( string file ) {
-		if ( !file.EndsWith( ".png" ) ) {
-			file += ".png";
+		if ( file.EndsWith( ".png" ) ) {
+			file = file.Substring( 0 , file.Length - ".png".Length );
 		}
 		for ( int i=0; i < textureArray.Length; i++ ) {
 			if ( textureArray[ i ].name == file ) {

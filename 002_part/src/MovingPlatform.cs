@@ -73,9 +73,9 @@ private bool isUpdatePlayer;
             // While carried, the collider keeps its last state.
             if(targetPlayer.transform.parent != transform)
             {
-                // Collision turns on only when the player's y plus its scale height is above the
-                // platform.
-                if(targetPlayer.transform.position.y + targetPlayer.transform.localScale.y > transform.position.y)
+                // Collision turns on only when the player's feet, its y less half its height, are
+                // above the platform's centre.
+                if(targetPlayer.transform.position.y - targetPlayer.transform.lossyScale.y * 0.5f > transform.position.y)
                 {
                     collider.enabled = true;
                 }
@@ -86,7 +86,7 @@ private bool isUpdatePlayer;
             }
             // Rects use y-up coordinates: the character box starts half a height above its centre,
             // the platform box spans twice its height above the top.
-            Rect characterRect = new Rect(targetPlayer.transform.position.x - Mathf.Abs(targetPlayer.transform.localScale.x) * 0.5f, targetPlayer.transform.position.y + Mathf.Abs(targetPlayer.transform.localScale.y) * 0.5f, Mathf.Abs(targetPlayer.transform.localScale.x), Mathf.Abs(targetPlayer.transform.localScale.y));
+            Rect characterRect = new Rect(targetPlayer.transform.position.x - Mathf.Abs(targetPlayer.transform.lossyScale.x) * 0.5f, targetPlayer.transform.position.y + Mathf.Abs(targetPlayer.transform.lossyScale.y) * 0.5f, Mathf.Abs(targetPlayer.transform.lossyScale.x), Mathf.Abs(targetPlayer.transform.lossyScale.y));
             Rect platformRect = new Rect(transform.position.x - transform.localScale.x * 0.5f, transform.position.y + transform.localScale.y, transform.localScale.x, transform.localScale.y * 2);
             bool result = IsRectIntersect(characterRect, platformRect);
 

@@ -55,7 +55,7 @@ public float throwPower = 50;
             {
                 // Throw direction follows the sign of the player's x scale, which flips with
                 // facing.
-                Vector3 throwVelocity =  new Vector3(throwPower * transform.parent.localScale.x/ Mathf.Abs(transform.localScale.x), 0, 0);
+                Vector3 throwVelocity =  new Vector3(throwPower * transform.parent.localScale.x/ Mathf.Abs(transform.parent.localScale.x), 0, 0);
                 transform.parent = prevParent;
                 
                 collider.enabled = true;

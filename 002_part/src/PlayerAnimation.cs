@@ -11,6 +11,8 @@ public class PlayerAnimation : MonoBehaviour
         if (_controller == null)
         {
             // Destroy this script -- no use without PlayerController :)
+            // Disabled too, since Destroy waits for the end of the frame.
+            enabled = false;
             Destroy(this);
         }
     }

@@ -34,6 +34,12 @@ namespace UnityEngine
         public static Event current = new Event();
     }
 
+    public static class GUIUtility
+    {
+        /// <summary>The id of the text field that has the keyboard focus, 0 when none has it.</summary>
+        public static int keyboardControl { get { return GUI.focus == null ? 0 : GUI.focus.GetHashCode() | 1; } }
+    }
+
     public static class GUI
     {
         public static Color color = Color.white;
