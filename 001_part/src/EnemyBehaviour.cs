@@ -62,25 +62,25 @@ public class EnemyBehaviour : MonoBehaviour {
         if (_mode == 0)
         {
             transform.position = realPos;
-            float ypos = player.transform.position.z;
+            float zpos = player.transform.position.z;
             Vector3 pos = transform.position;
-            pos.z = ypos;
+            pos.z = zpos;
             transform.position = pos;
-            int zpos = 0;
+            int zAngle = 0;
             Vector3 euler = renderObject.transform.localEulerAngles;
-            euler.z = zpos;
+            euler.z = zAngle;
             renderObject.transform.localEulerAngles = euler;
         }
         else
         {
             transform.position = realPos;
-            float xpos = player.transform.position.y;
+            float ypos = player.transform.position.y;
             Vector3 pos = transform.position;
-            pos.y = xpos;
+            pos.y = ypos;
             transform.position = pos;
-            int zpos = -90;
+            int zAngle = -90;
             Vector3 euler = renderObject.transform.localEulerAngles;
-            euler.z = zpos;
+            euler.z = zAngle;
             renderObject.transform.localEulerAngles = euler;
         }
 	        
@@ -150,12 +150,12 @@ public class EnemyBehaviour : MonoBehaviour {
             yield return null;
         }
 
-        int angZzz = 0;
-        Quaternion quatzZz = transform.localRotation;
-        Vector3 eulerZzz = quatzZz.eulerAngles;
-        eulerZzz.z = angZzz;
-        quatzZz.eulerAngles = eulerZzz;
-        transform.localRotation = quatzZz;
+        int endAngle = 0;
+        Quaternion endQuat = transform.localRotation;
+        Vector3 endEuler = endQuat.eulerAngles;
+        endEuler.z = endAngle;
+        endQuat.eulerAngles = endEuler;
+        transform.localRotation = endQuat;
 
         bMove = false;
     }

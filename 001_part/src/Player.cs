@@ -89,10 +89,10 @@ public class Player : MonoBehaviour {
 				spriteAnim.PlayAnimation("walk");
 			if(transform.localScale.x >0)
 			{
-				float temp2 = transform.localScale.x * -1;
-				Vector3 scale2 = transform.localScale;
-				scale2.x = temp2;
-				transform.localScale = scale2;
+				float temp = transform.localScale.x * -1;
+				Vector3 scale = transform.localScale;
+				scale.x = temp;
+				transform.localScale = scale;
 			}
 		}
 		

@@ -52,21 +52,21 @@ public class TopDownPlayer : MonoBehaviour
 		}
 		else if (transform.position.x < -120f)
 		{
-			Vector3 position2 = transform.position;
-			position2.x = -120f;
-			transform.position = position2;
+			Vector3 position = transform.position;
+			position.x = -120f;
+			transform.position = position;
 		}
 		if (transform.position.z > 120f)
 		{
-			Vector3 position3 = transform.position;
-			position3.z = 120f;
-			transform.position = position3;
+			Vector3 position = transform.position;
+			position.z = 120f;
+			transform.position = position;
 		}
 		else if (transform.position.z < -120f)
 		{
-			Vector3 position4 = transform.position;
-			position4.z = -120f;
-			transform.position = position4;
+			Vector3 position = transform.position;
+			position.z = -120f;
+			transform.position = position;
 		}
 		// The shot uses the position after clamping, so it always starts inside the area.
 		shoot.UpdateShot(transform.position, transform.right);

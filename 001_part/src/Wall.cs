@@ -40,9 +40,9 @@ public class Wall : MonoBehaviour
 		{
 			transform.position = realPos;
 			float y = targetPlayer.gameObject.transform.position.y;
-			Vector3 position2 = transform.position;
-			position2.y = y;
-			transform.position = position2;
+			Vector3 position = transform.position;
+			position.y = y;
+			transform.position = position;
 		}
 	}
 

@@ -26,16 +26,16 @@ public class WallSpawn : MonoBehaviour
 			// Integer Range excludes its maximum, so a wave has 3 to 7 blocks.
 			int count = UnityEngine.Random.Range(3, 8);
 			int mode = camRot.GetCurrentMode();
-			Vector3 vector = new Vector3(UnityEngine.Random.Range(-50, -10), UnityEngine.Random.Range(-80, 80), UnityEngine.Random.Range(-80, 80));
+			Vector3 startPos = new Vector3(UnityEngine.Random.Range(-50, -10), UnityEngine.Random.Range(-80, 80), UnityEngine.Random.Range(-80, 80));
 			Color color = Color.blue;
-			string text = "PlayerWall";
+			string wallTag = "PlayerWall";
 			// Only after the first 60 seconds, with a 50% chance: the wave becomes hostile, moves
 			// to the mirrored positive x, and switches to the other layout mode.
 			if (totalTimer > 60f && UnityEngine.Random.Range(0, 10) < 5)
 			{
 				color = new Color(0.52f, 0f, 0.7f);
-				text = "EnemyWall";
-				vector.x = 0f - vector.x;
+				wallTag = "EnemyWall";
+				startPos.x = 0f - startPos.x;
 				mode++;
 				if (mode > 1)
 				{
@@ -49,13 +49,13 @@ public class WallSpawn : MonoBehaviour
 				// Blocks are spaced 16 units apart along z in mode 0, otherwise along y.
 				if (mode == 0)
 				{
-					wall.transform.position = vector + new Vector3(0f, 0f, 16 * i);
+					wall.transform.position = startPos + new Vector3(0f, 0f, 16 * i);
 				}
 				else
 				{
-					wall.transform.position = vector + new Vector3(0f, 16 * i, 0f);
+					wall.transform.position = startPos + new Vector3(0f, 16 * i, 0f);
 				}
-				wall.tag = text;
+				wall.tag = wallTag;
 				wall.SendMessage("SetWallColor", color);
 			}
 			timer = 0f;

@@ -5,12 +5,12 @@ private int _status;
 private float _timer;
 private int _direction = 2;
 
-private Vector3 _resetPositon;
+private Vector3 _resetPosition;
 private Color _color;
 
     void Start()
     {
-        _resetPositon = gameObject.transform.parent.position;
+        _resetPosition = gameObject.transform.parent.position;
         // Original colour is kept for when the trigger fires; until then the platform shows grey.
         _color = gameObject.renderer.material.color;
 
@@ -64,7 +64,7 @@ private Color _color;
         _timer = 0;
         _status = 0;
         // The parent goes back to the spot it started from.
-        transform.parent.position = _resetPositon;
+        transform.parent.position = _resetPosition;
 
         gameObject.renderer.material.color = new Color(0.8f, 0.8f, 0.8f);
 

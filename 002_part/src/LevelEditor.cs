@@ -265,12 +265,12 @@ public class LevelEditor : MonoBehaviour {
 		GUI.DrawTexture(new Rect(0,EditorHeight,Screen.width,Screen.height-EditorHeight),menuBG2);
 		// Each of the two right-hand panels gets half the width beside the editor area. A
 		// 1424-wide screen gives 200 pixels each.
-		int topBarHeight = (Screen.width-EditorWidth) / 2;
+		int sidePanelWidth = (Screen.width-EditorWidth) / 2;
 
 		// show all textures in right side
-		Rect sideRect = new Rect( EditorWidth , 50 , topBarHeight-5 , EditorHeight - 50 );
+		Rect sideRect = new Rect( EditorWidth , 50 , sidePanelWidth-5 , EditorHeight - 50 );
 		GUI.DrawTexture( sideRect , menuBG );
-		textureFilter = GUI.TextField( new Rect( EditorWidth+5 , 5 , topBarHeight-20 , 30 ) , textureFilter , 100 );
+		textureFilter = GUI.TextField( new Rect( EditorWidth+5 , 5 , sidePanelWidth-20 , 30 ) , textureFilter , 100 );
 		int viewHeight = 0;
 		if ( textureFilter.Length == 0 ) {
 			viewHeight = textureArray.Length;
@@ -279,12 +279,12 @@ public class LevelEditor : MonoBehaviour {
 		}
 		// The content height uses the filtered count from the previous GUI pass, because the count
 		// is only rebuilt in the loop below.
-		textureScrollView = GUI.BeginScrollView( sideRect , textureScrollView , new Rect(0,0,topBarHeight-21,viewHeight * topBarHeight) );
+		textureScrollView = GUI.BeginScrollView( sideRect , textureScrollView , new Rect(0,0,sidePanelWidth-21,viewHeight * sidePanelWidth) );
 		filterArrayLength = 0;
 		for ( int i=0; i < textureArray.Length; i++ ) {
 			// The row position comes from the number of entries shown so far, so filtered-out
 			// textures leave no gaps.
-			Rect texRect = new Rect( 5 , filterArrayLength * topBarHeight , topBarHeight-30 , topBarHeight-30 );
+			Rect texRect = new Rect( 5 , filterArrayLength * sidePanelWidth , sidePanelWidth-30 , sidePanelWidth-30 );
 			if ( textureFilter.Length > 0 && !textureArray[ i ].name.Contains( textureFilter ) ) {
 				continue;
 			}
@@ -301,19 +301,19 @@ public class LevelEditor : MonoBehaviour {
 		GUI.EndScrollView();
 
 		// show all gui objects side panel
-		sideRect = new Rect( EditorWidth + topBarHeight , 0 , topBarHeight-5 , EditorHeight );
+		sideRect = new Rect( EditorWidth + sidePanelWidth , 0 , sidePanelWidth-5 , EditorHeight );
 		GUI.DrawTexture( sideRect , menuBG );
 		if ( rootObject != null ) {
-			objScrollView = GUI.BeginScrollView( sideRect , objScrollView , new Rect(0,0,topBarHeight-21,rootObject.transform.GetChildCount() * 32 ) );
+			objScrollView = GUI.BeginScrollView( sideRect , objScrollView , new Rect(0,0,sidePanelWidth-21,rootObject.transform.GetChildCount() * 32 ) );
 			int prevIndex = selectedGuiIndex;
 			for ( int i=0; i < rootObject.transform.GetChildCount (); i++ ) {
 				Transform child = rootObject.transform.GetChild( i );
 				bool isSelected = selectedObjects.ContainsKey( child );
 				if ( isSelected ) {
-					if ( GUI.Button( new Rect( 0 , i * 32 , topBarHeight-21 , 30 ) , child.name , selected ) ) {
+					if ( GUI.Button( new Rect( 0 , i * 32 , sidePanelWidth-21 , 30 ) , child.name , selected ) ) {
 						selectedObjects.Remove( child );
 					}
-				} else if ( GUI.Button( new Rect( 0 , i * 32 , topBarHeight-21 , 30 ) , child.name , unselected ) ) {
+				} else if ( GUI.Button( new Rect( 0 , i * 32 , sidePanelWidth-21 , 30 ) , child.name , unselected ) ) {
 					OnSelectObject( child );
 				}
 			}
@@ -419,7 +419,7 @@ public class LevelEditor : MonoBehaviour {
 			if ( tex >= 0 ) {
 				if ( GUI.Button( new Rect( leftOffset+160 , EditorHeight + 110 , 60 , 60 ) , string.Empty ) ) {
 					currentTexture = tex;
-					textureScrollView.y = currentTexture * topBarHeight;
+					textureScrollView.y = currentTexture * sidePanelWidth;
 					SelectTool( 0 );
 				}
 				GUI.DrawTexture( new Rect( leftOffset+160 , EditorHeight + 110 , 60 , 60 ) , textureArray[ tex ] );
