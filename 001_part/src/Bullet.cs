@@ -58,7 +58,7 @@ public class Bullet : MonoBehaviour {
         _tag = string.Empty;
 
         if (origin)
-            _tag = origin.tag.ToString();
+            _tag = origin.tag;
     }
 
     public virtual void AddRandomVelocity()
@@ -116,7 +116,7 @@ public class Bullet : MonoBehaviour {
 
             // The tag is read again each frame so it follows any tag change on the shooter.
             if (origin)
-                _tag = origin.tag.ToString();
+                _tag = origin.tag;
 
 
             // Mode 0 is the side view: depth is locked to the player's z. Any other mode locks

@@ -66,9 +66,8 @@ public class EnemyBehaviour : MonoBehaviour {
             Vector3 pos = transform.position;
             pos.z = zpos;
             transform.position = pos;
-            int zAngle = 0;
             Vector3 euler = renderObject.transform.localEulerAngles;
-            euler.z = zAngle;
+            euler.z = 0;
             renderObject.transform.localEulerAngles = euler;
         }
         else
@@ -78,9 +77,8 @@ public class EnemyBehaviour : MonoBehaviour {
             Vector3 pos = transform.position;
             pos.y = ypos;
             transform.position = pos;
-            int zAngle = -90;
             Vector3 euler = renderObject.transform.localEulerAngles;
-            euler.z = zAngle;
+            euler.z = -90;
             renderObject.transform.localEulerAngles = euler;
         }
 	        
@@ -150,10 +148,9 @@ public class EnemyBehaviour : MonoBehaviour {
             yield return null;
         }
 
-        int endAngle = 0;
         Quaternion endQuat = transform.localRotation;
         Vector3 endEuler = endQuat.eulerAngles;
-        endEuler.z = endAngle;
+        endEuler.z = 0;
         endQuat.eulerAngles = endEuler;
         transform.localRotation = endQuat;
 

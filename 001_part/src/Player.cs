@@ -76,9 +76,8 @@ public class Player : MonoBehaviour {
 				spriteAnim.PlayAnimation("walk");
 			if(transform.localScale.x < 0)
 			{
-				float temp = transform.localScale.x * -1;
 				Vector3 scale = transform.localScale;
-				scale.x = temp;
+				scale.x = transform.localScale.x * -1;
 				transform.localScale = scale;
 			}
 		}
@@ -89,9 +88,8 @@ public class Player : MonoBehaviour {
 				spriteAnim.PlayAnimation("walk");
 			if(transform.localScale.x >0)
 			{
-				float temp = transform.localScale.x * -1;
 				Vector3 scale = transform.localScale;
-				scale.x = temp;
+				scale.x = transform.localScale.x * -1;
 				transform.localScale = scale;
 			}
 		}

@@ -38,7 +38,7 @@ public class SidePlayer : MonoBehaviour {
 			velocity.y = -moveSpeed;
 		}
 		
-		CollisionFlags flags = controller.Move(velocity * Time.deltaTime);
+		controller.Move(velocity * Time.deltaTime);
 		
 		Vector3 position = transform.position;
 		// The flying area is clamped to x in [-120, 60] and y in [-120, 120] after moving, so the

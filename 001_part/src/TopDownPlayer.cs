@@ -31,7 +31,7 @@ public class TopDownPlayer : MonoBehaviour
 		}
 		if (Input.GetKey(KeyCode.DownArrow))
 		{
-			velocity.x = 0f - moveSpeed;
+			velocity.x = -moveSpeed;
 		}
 		if (Input.GetKey(KeyCode.LeftArrow))
 		{
@@ -39,11 +39,11 @@ public class TopDownPlayer : MonoBehaviour
 		}
 		if (Input.GetKey(KeyCode.RightArrow))
 		{
-			velocity.z = 0f - moveSpeed;
+			velocity.z = -moveSpeed;
 		}
 		// The area limits are applied after the move, so the player can never stay outside x
 		// -120..60 or z -120..120.
-		CollisionFlags collisionFlags = controller.Move(velocity * Time.deltaTime);
+		controller.Move(velocity * Time.deltaTime);
 		if (transform.position.x > 60f)
 		{
 			Vector3 position = transform.position;

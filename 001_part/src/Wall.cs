@@ -51,7 +51,7 @@ public class Wall : MonoBehaviour
 		health--;
 		// Alpha is health/10, capped at 1. A wall at 20 health stays opaque until it drops below
 		// 10; at 5 health it is half transparent.
-		color.a = Mathf.Min(1f, (float)health * 1f / 10f);
+		color.a = Mathf.Min(1f, health / 10f);
 		gameObject.SendMessage("SetMatColor", color);
 		if (gameObject.CompareTag("EnemyWall"))
 		{
@@ -60,7 +60,7 @@ public class Wall : MonoBehaviour
 		// The wall is destroyed only when health reaches exactly 0.
 		if (health == 0)
 		{
-			UnityEngine.Object.Destroy(gameObject);
+			Destroy(gameObject);
 		}
 	}
 }

@@ -35,7 +35,7 @@ public class WallSpawn : MonoBehaviour
 			{
 				color = new Color(0.52f, 0f, 0.7f);
 				wallTag = "EnemyWall";
-				startPos.x = 0f - startPos.x;
+				startPos.x = -startPos.x;
 				mode++;
 				if (mode > 1)
 				{
@@ -44,7 +44,7 @@ public class WallSpawn : MonoBehaviour
 			}
 			for (int i = 0; i < count; i++)
 			{
-				GameObject wall = UnityEngine.Object.Instantiate(wallPrefab) as GameObject;
+				GameObject wall = Instantiate(wallPrefab) as GameObject;
 				wall.transform.parent = transform;
 				// Blocks are spaced 16 units apart along z in mode 0, otherwise along y.
 				if (mode == 0)
