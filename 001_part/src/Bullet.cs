@@ -110,7 +110,7 @@ public class Bullet : MonoBehaviour {
 
             // Distance is from the world origin; past 250 units the bullet is handed back to the
             // factory.
-            if (Vector3.Distance(transform.position, new Vector3(0.0f, 0.0f, 0.0f)) > 250)
+            if (Vector3.Distance(transform.position, Vector3.zero) > 250)
                 bulletFactory.OnDestroyBullet(this);
 
 

@@ -59,7 +59,7 @@ public class CameraRotate : MonoBehaviour {
                 startPos = gameObject.camera.transform.position;
                 targetPos = new Vector3(startPos.x, 0, -500);
                 startRot = gameObject.camera.transform.localEulerAngles;
-                targetRot = new Vector3(0, 0, 0);
+                targetRot = Vector3.zero;
             }
 
             yield return new WaitForSeconds(1);
@@ -110,7 +110,7 @@ public class CameraRotate : MonoBehaviour {
                     startPos = gameObject.camera.transform.position;
                     targetPos = new Vector3(startPos.x, 0, -500);
                     startRot = gameObject.camera.transform.localEulerAngles;
-                    targetRot = new Vector3(0, 0, 0);
+                    targetRot = Vector3.zero;
                 }
             }
         }

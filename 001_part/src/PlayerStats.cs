@@ -84,7 +84,7 @@ public class PlayerStats : MonoBehaviour {
 			if(hitCoolDown < 0)
 			{
 				hitCoolDown = 0;
-				gameObject.BroadcastMessage("SetMatColor",  new Color(1, 1, 1, 1));
+				gameObject.BroadcastMessage("SetMatColor", Color.white);
 			}
 		}
 	}
@@ -111,7 +111,7 @@ public class PlayerStats : MonoBehaviour {
 		// Player is dead
 		if(health == 0) { 
 			 gameObject.BroadcastMessage("OnGameOver");
-	 		 gameObject.BroadcastMessage("SetMatColor", new Color(0, 0, 0, 0));
+	 		 gameObject.BroadcastMessage("SetMatColor", Color.clear);
 			 
 			 camRotate.OnGameOver();
 			 Camera.main.SendMessage("PlaySound", "Death");

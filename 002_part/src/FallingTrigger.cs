@@ -36,7 +36,7 @@ private Color _color;
                 _status = 2;
                 // Falling moves the parent, so the trigger itself goes back to the parent's
                 // origin.
-                gameObject.transform.localPosition = new Vector3(0, 0, 0); // to make it doesn't affect trigger since it's kinemetic object
+                gameObject.transform.localPosition = Vector3.zero; // to make it doesn't affect trigger since it's kinemetic object
             }
         }
         else if (_status == 2)

@@ -258,7 +258,7 @@ public class LevelEditor : MonoBehaviour {
 		if ( width > 0 && height > 0 ) {
 			GUI.color = new Color( 1f , 1f , 1f , 0.3f );
 			GUI.DrawTexture( new Rect( left * scale * grid , top * scale * grid , width * scale * grid , height * scale * grid ) , listSelect );
-			GUI.color = new Color(1f,1f,1f,1f);
+			GUI.color = Color.white;
 		}
 
 		GUI.DrawTexture(new Rect(EditorWidth,0,Screen.width-EditorWidth,Screen.height),menuBG2);

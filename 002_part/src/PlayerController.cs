@@ -38,7 +38,7 @@ public class PlayerController : MonoBehaviour
     void Start()
     {
         controller = GetComponent<CharacterController>();
-        velocity = new Vector3(0, 0, 0);
+        velocity = Vector3.zero;
     }
 
 
