@@ -729,7 +729,7 @@ public class LevelEditor : MonoBehaviour {
 				finalSelectedRect.y = Mathf.RoundToInt( finalSelectedRect.y / snap ) * snap;
 			}
 			Rect screenRect = ScreenToObjectRect( finalSelectedRect );
-			Vector2 vector = new Vector2( screenRect.x , screenRect.y );
+			Vector2 cursorPos = new Vector2( screenRect.x , screenRect.y );
 			ResetProperties();
 			bool first = true;
 			Vector2 delta = Vector2.zero;
@@ -738,8 +738,8 @@ public class LevelEditor : MonoBehaviour {
 			foreach( Transform key in selectedObjects.Keys ) {
 				Vector3 loc = key.localPosition;
 				if ( first ) {
-					float leftpos = vector.x + key.localScale.x*0.5f;
-					float toppos = vector.y - key.localScale.y*0.5f;
+					float leftpos = cursorPos.x + key.localScale.x*0.5f;
+					float toppos = cursorPos.y - key.localScale.y*0.5f;
 					delta.x = leftpos - loc.x;
 					delta.y = toppos - loc.y;
 					first = false;
@@ -798,7 +798,7 @@ public class LevelEditor : MonoBehaviour {
 				CreateBaseObject( finalSelectedRect , currentTexture );
 			}
 		} else if ( isMouseDown ) {
-			Vector2 vector = new Vector2( Input.mousePosition.x , Screen.height - Input.mousePosition.y )
+			Vector2 dragSize = new Vector2( Input.mousePosition.x , Screen.height - Input.mousePosition.y )
 					- new Vector2( dragRect.x , dragRect.y );
 			// Holding shift stamps the texture at its own pixel size times the zoom factor,
 			// anchored at the cursor.
@@ -809,8 +809,8 @@ public class LevelEditor : MonoBehaviour {
 				dragRect.width = tex.width * Mathf.Pow( 2f , zoomin-1 );
 				dragRect.height = tex.height * Mathf.Pow( 2f , zoomin-1 );
 			} else {
-				dragRect.width = vector.x;
-				dragRect.height = vector.y;
+				dragRect.width = dragSize.x;
+				dragRect.height = dragSize.y;
 			}
 		}
 	}
@@ -824,7 +824,7 @@ public class LevelEditor : MonoBehaviour {
 
 	private void SelectGUIWithMouse() {
 		Rect screenRect = ScreenToObjectRect( finalSelectedRect );
-		Vector2 vector = new Vector2( screenRect.x , screenRect.y );
+		Vector2 cursorPos = new Vector2( screenRect.x , screenRect.y );
 
 		// Any unapplied edits are discarded before the selection changes.
 		RevertObjectState();
@@ -838,7 +838,7 @@ public class LevelEditor : MonoBehaviour {
 			Rect childRect = new Rect( child.localPosition.x - child.localScale.x * 0.5f , 
 										child.localPosition.y - child.localScale.y * 0.5f ,
 										child.localScale.x , child.localScale.y );
-			if ( !selectedObjects.ContainsKey( child ) && childRect.Contains( vector ) ) {
+			if ( !selectedObjects.ContainsKey( child ) && childRect.Contains( cursorPos ) ) {
 				OnSelectObject( child );
 				break;
 			}
@@ -853,7 +853,7 @@ public class LevelEditor : MonoBehaviour {
 				finalSelectedRect.y = Mathf.RoundToInt( finalSelectedRect.y / snap ) * snap;
 			}
 			Rect screenRect = ScreenToObjectRect( finalSelectedRect );
-			Vector2 vector = new Vector2( screenRect.x , screenRect.y );
+			Vector2 cursorPos = new Vector2( screenRect.x , screenRect.y );
 			
 			ResetProperties();
 
@@ -861,8 +861,8 @@ public class LevelEditor : MonoBehaviour {
 				// The cursor must be right of the object's left edge and below its top edge. The
 				// height comes out negative because local y points up. The top-left corner stays
 				// fixed while the size changes.
-				float width = vector.x - ( key.localPosition.x - key.localScale.x * 0.5f );
-				float height = vector.y - ( key.localPosition.y + key.localScale.y * 0.5f );
+				float width = cursorPos.x - ( key.localPosition.x - key.localScale.x * 0.5f );
+				float height = cursorPos.y - ( key.localPosition.y + key.localScale.y * 0.5f );
 
 				if ( width > 0f && height < 0f ) {
 					Vector3 loc = key.localPosition;
